@@ -191,6 +191,8 @@ namespace xhtmledit
             // For "C:\x.exe" -a the closing quote is at index 9, so the program is C:\x.exe. For
             // x.exe -a the space is at index 5, so the program is x.exe.
             int firstSpacePos = _selBrowser[0] == '"' ? _selBrowser.IndexOf('"', 1) : _selBrowser.IndexOf(' ');
+            if (firstSpacePos < 0)
+                firstSpacePos = _selBrowser.Length;
             string prgName = _selBrowser[0] == '"' ? _selBrowser.Substring(1, firstSpacePos - 1) : _selBrowser.Substring(0, firstSpacePos);
             // only add browsers, which exist
             if (File.Exists(prgName))
@@ -208,6 +210,8 @@ namespace xhtmledit
             foreach (string br in _browsers)
             {
                 firstSpacePos = br[0] == '"' ? br.IndexOf('"', 1) : br.IndexOf(' ');
+                if (firstSpacePos < 0)
+                    firstSpacePos = br.Length;
                 brPrgName = br[0] == '"' ? br.Substring(1, firstSpacePos - 1) : br.Substring(0, firstSpacePos);
                 if (prgName != brPrgName && File.Exists(brPrgName))
                 {

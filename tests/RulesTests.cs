@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace xhtmledit.Tests
+{
+    /// <summary>
+    /// The rules that search, find in files and the settings rest on.
+    /// </summary>
+    public class RulesTests : ProgramTest
+    {
+        [Fact]
+        public void Search_DownFromTheTopUpFromTheBottom_AndSearchAgainMovesOn()
+        {
+            MainForm main = Start();
+            Editor(main).Text = "ab AB ab";
+            main.FindWhat = "ab";
+
+            main.Search();
+            Assert.Equal(0, Editor(main).SelectionStart);
+            main.SearchAgain();
+            Assert.Equal(3, Editor(main).SelectionStart);
+
+            main.SearchDown = false;
+            main.Search();
+            Assert.Equal(6, Editor(main).SelectionStart);
+            main.SearchAgain();
+            Assert.Equal(3, Editor(main).SelectionStart);
+            main.SearchAgain();
+            main.SearchAgain();
+            Assert.Equal(0, Editor(main).SelectionStart);
+            Assert.Equal("\"ab\" not found.", Status(main));
+        }
+
+        [Fact]
+        public void MatchCaseAndRegEx_ChooseTheMatches_AndRegExReplacementsNameGroups()
+        {
+            MainForm main = Start();
+            Editor(main).Text = "a1 A2 a.";
+            main.FindWhat = "A";
+            main.MatchCase = true;
+            main.Search();
+            Assert.Equal(3, Editor(main).SelectionStart);
+
+            main.FindWhat = "a.";
+            main.ReplaceWith = "$0!";
+            main.ReplaceAll();
+            Assert.Equal("a1 A2 $0!", Editor(main).Text);
+
+            main.FindWhat = @"a(\d)";
+            main.RegEx = true;
+            main.ReplaceWith = "<$1>";
+            main.ReplaceAll();
+            Assert.Equal("<1> A2 $0!", Editor(main).Text);
+            Assert.Equal("1 replaced.", Status(main));
+        }
+
+        [Fact]
+        public void Replace_OnASelectionThatIsNoMatch_OnlySelectsTheNextMatch()
+        {
+            MainForm main = Start();
+            Editor(main).Text = "cat dog cat";
+            Editor(main).Select(4, 3);
+            main.FindWhat = "cat";
+            main.ReplaceWith = "cow";
+
+            main.Replace();
+
+            Assert.Equal("cat dog cat", Editor(main).Text);
+            Assert.Equal(8, Editor(main).SelectionStart);
+            Assert.Equal(3, Editor(main).SelectionLength);
+        }
+
+        [Theory]
+        [InlineData("HELLO", false, false, false, "a.html b.html")]
+        [InlineData("hello", true, false, false, "b.html")]
+        [InlineData("h.llo t", false, true, false, "b.html")]
+        [InlineData("deep", false, false, true, "c.html")]
+        public void FindInFiles_PlainCaseRegExAndSubfolders(string find, bool matchCase, bool regEx, bool subfolders, string expected)
+        {
+            WriteFile("a.html", "Hello World");
+            WriteFile("b.html", "hello there");
+            WriteFile(Path.Combine("sub", "c.html"), "hello deep");
+            using (FileFindForm form = new FileFindForm(Start()))
+            {
+                form.Show();
+                Ui.Find<TextBox>(form, "findTextBox").Text = find;
+                Ui.Find<TextBox>(form, "dirTextBox").Text = Dir + Path.DirectorySeparatorChar;
+                Ui.Find<CheckBox>(form, "caseCheckBox").Checked = matchCase;
+                Ui.Find<CheckBox>(form, "regexCheckBox").Checked = regEx;
+                Ui.Find<CheckBox>(form, "subCheckBox").Checked = subfolders;
+
+                Ui.Click(form, "findButton");
+
+                IEnumerable<string> files = Ui.Find<ListBox>(form, "fileListBox").Items.Cast<string>().Select(Path.GetFileName).OrderBy(f => f);
+                Assert.Equal(expected, string.Join(" ", files));
+            }
+        }
+
+        [Fact]
+        public void ReadOfAMissingSettingsFile_FailsAndEmptiesTheBrowserList()
+        {
+            XhtmlConfig config = new XhtmlConfig();
+
+            Assert.False(config.Read());
+            Assert.Empty(config.BrowserCmdLine);
+            Assert.StartsWith("\"C:\\Program Files\\Mozilla Firefox", config.SelectedBrowser);
+        }
+
+        [Fact]
+        public void Write_TakesACommandLineWithNoSpaceAsTheProgram_AndKeepsOnlyProgramsThatExist()
+        {
+            XhtmlConfig config = new XhtmlConfig();
+            config.SelectedBrowser = "/bin/sh";
+            config.BrowserCmdLine = new List<string> { "/bin/ls", "/no/such/browser %f", "/bin/sh -c x" };
+
+            config.Write();
+
+            XhtmlConfig read = new XhtmlConfig();
+            Assert.True(read.Read());
+            Assert.Equal("/bin/sh", read.SelectedBrowser);
+            Assert.Equal(new[] { "/bin/sh", "/bin/ls" }, read.BrowserCmdLine);
+        }
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// The forms share one X display and one Mono driver, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace xhtmledit.Tests
+{
+    /// <summary>
+    /// Drives the forms as a user does: menu clicks, buttons, and modal dialogs answered by a
+    /// timer that ticks inside their message loop.
+    /// </summary>
+    static class Ui
+    {
+        public static T Find<T>(Control form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        public static void Click(Form form, string name)
+        {
+            Find<Button>(form, name).PerformClick();
+        }
+
+        public static void Menu(MainForm main, string itemName)
+        {
+            foreach (ToolStripMenuItem menu in Find<MenuStrip>(main, "menuStrip").Items)
+                foreach (ToolStripItem item in menu.DropDownItems)
+                    if (item.Name == itemName)
+                    {
+                        item.PerformClick();
+                        return;
+                    }
+            throw new ArgumentException(itemName);
+        }
+
+        /// <summary>
+        /// Runs show, which opens a modal form, and hands that form to act, which closes it.
+        /// </summary>
+        public static void OnModal(Action show, Action<Form> act)
+        {
+            int before = Application.OpenForms.Count;
+            Exception error = null;
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                if (Application.OpenForms.Count <= before)
+                    return;
+                timer.Stop();
+                Form form = Application.OpenForms[Application.OpenForms.Count - 1];
+                try
+                {
+                    act(form);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                    form.Close();
+                }
+            };
+            timer.Start();
+            show();
+            timer.Dispose();
+            if (error != null)
+                throw error;
+        }
+
+        /// <summary>
+        /// Answers the file dialog that show opens with fileName.
+        /// </summary>
+        public static void OnFileDialog(FileDialog dialog, string fileName, Action show)
+        {
+            dialog.FileName = fileName;
+            OnModal(show, Accept);
+        }
+
+        public static void Accept(Form form)
+        {
+            ((Button)form.AcceptButton).PerformClick();
+        }
+    }
+
+    /// <summary>
+    /// A folder of the test's own, main windows started as the program starts them, and the
+    /// settings file kept and put back afterwards.
+    /// </summary>
+    public abstract class ProgramTest : IDisposable
+    {
+        protected static readonly string ConfigFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "axped.config");
+        private readonly byte[] _config;
+        private readonly List<Form> _forms = new List<Form>();
+        protected readonly string Dir;
+
+        protected ProgramTest()
+        {
+            _config = File.Exists(ConfigFile) ? File.ReadAllBytes(ConfigFile) : null;
+            File.Delete(ConfigFile);
+            Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Dir);
+        }
+
+        protected MainForm Start()
+        {
+            MainForm main = new MainForm();
+            main.Show();
+            _forms.Add(main);
+            return main;
+        }
+
+        protected static TextBox Editor(MainForm main)
+        {
+            return Ui.Find<TextBox>(main, "editTextBox");
+        }
+
+        protected static string Status(MainForm main)
+        {
+            return Ui.Find<StatusStrip>(main, "statusStrip").Items[0].Text;
+        }
+
+        protected string WriteFile(string name, string text)
+        {
+            string path = Path.Combine(Dir, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        public virtual void Dispose()
+        {
+            foreach (Form form in _forms)
+                form.Dispose();
+            if (_config != null)
+                File.WriteAllBytes(ConfigFile, _config);
+            else
+                File.Delete(ConfigFile);
+            Directory.Delete(Dir, true);
+        }
+    }
+}
