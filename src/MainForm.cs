@@ -30,12 +30,22 @@ namespace xhtmledit
         private ToolStripMenuItem toolsMenu;
         private ToolStripMenuItem prefMenuItem;
         private TextBox editTextBox;
+        private TableLayoutPanel tagPanel;
+        private Label tagLabel;
+        private ListBox tagListBox;
+        private Label attrLabel;
+        private ListBox attrListBox;
+        private Label styleLabel;
+        private ListBox styleListBox;
+        private Label scriptLabel;
+        private ListBox scriptListBox;
         private StatusStrip statusStrip;
         private ToolStripStatusLabel statusLabel;
         private OpenFileDialog openFileDialog;
         private SaveFileDialog saveFileDialog;
 
         private XhtmlConfig _config;
+        private TagList _tagList;
         private string _fileName;
         private string _findWhat = "";
         private string _findWhere = "";
@@ -50,6 +60,11 @@ namespace xhtmledit
 
             _config = new XhtmlConfig();
             _config.Read();
+
+            _tagList = new TagList();
+            tagListBox.Items.AddRange(_tagList.GetTags());
+            styleListBox.Items.AddRange(_tagList.GetStyleProps());
+            scriptListBox.Items.AddRange(_tagList.GetScripts());
             UpdateTitle();
         }
 
@@ -78,11 +93,21 @@ namespace xhtmledit
             toolsMenu = new ToolStripMenuItem();
             prefMenuItem = new ToolStripMenuItem();
             editTextBox = new TextBox();
+            tagPanel = new TableLayoutPanel();
+            tagLabel = new Label();
+            tagListBox = new ListBox();
+            attrLabel = new Label();
+            attrListBox = new ListBox();
+            styleLabel = new Label();
+            styleListBox = new ListBox();
+            scriptLabel = new Label();
+            scriptListBox = new ListBox();
             statusStrip = new StatusStrip();
             statusLabel = new ToolStripStatusLabel();
             openFileDialog = new OpenFileDialog();
             saveFileDialog = new SaveFileDialog();
             menuStrip.SuspendLayout();
+            tagPanel.SuspendLayout();
             statusStrip.SuspendLayout();
             SuspendLayout();
             // 
@@ -178,9 +203,98 @@ namespace xhtmledit
             editTextBox.Multiline = true;
             editTextBox.Name = "editTextBox";
             editTextBox.ScrollBars = ScrollBars.Both;
-            editTextBox.Size = new System.Drawing.Size(784, 515);
+            editTextBox.Size = new System.Drawing.Size(584, 515);
             editTextBox.TabIndex = 1;
             editTextBox.WordWrap = false;
+            // 
+            // tagPanel
+            // 
+            tagPanel.ColumnCount = 1;
+            tagPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            tagPanel.Controls.Add((Control)tagLabel, 0, 0);
+            tagPanel.Controls.Add((Control)tagListBox, 0, 1);
+            tagPanel.Controls.Add((Control)attrLabel, 0, 2);
+            tagPanel.Controls.Add((Control)attrListBox, 0, 3);
+            tagPanel.Controls.Add((Control)styleLabel, 0, 4);
+            tagPanel.Controls.Add((Control)styleListBox, 0, 5);
+            tagPanel.Controls.Add((Control)scriptLabel, 0, 6);
+            tagPanel.Controls.Add((Control)scriptListBox, 0, 7);
+            tagPanel.Dock = DockStyle.Right;
+            tagPanel.Location = new System.Drawing.Point(584, 24);
+            tagPanel.Name = "tagPanel";
+            tagPanel.RowCount = 8;
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 18F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 35F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 18F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 25F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 18F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 25F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 18F));
+            tagPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 15F));
+            tagPanel.Size = new System.Drawing.Size(200, 515);
+            tagPanel.TabIndex = 3;
+            // 
+            // tagLabel
+            // 
+            tagLabel.Dock = DockStyle.Fill;
+            tagLabel.Name = "tagLabel";
+            tagLabel.Text = "Tags";
+            tagLabel.TextAlign = ContentAlignment.BottomLeft;
+            // 
+            // tagListBox
+            // 
+            tagListBox.Dock = DockStyle.Fill;
+            tagListBox.IntegralHeight = false;
+            tagListBox.Name = "tagListBox";
+            tagListBox.TabIndex = 0;
+            tagListBox.SelectedIndexChanged += new EventHandler(tagListBox_SelectedIndexChanged);
+            tagListBox.DoubleClick += new EventHandler(listBox_DoubleClick);
+            // 
+            // attrLabel
+            // 
+            attrLabel.Dock = DockStyle.Fill;
+            attrLabel.Name = "attrLabel";
+            attrLabel.Text = "Attributes";
+            attrLabel.TextAlign = ContentAlignment.BottomLeft;
+            // 
+            // attrListBox
+            // 
+            attrListBox.Dock = DockStyle.Fill;
+            attrListBox.IntegralHeight = false;
+            attrListBox.Name = "attrListBox";
+            attrListBox.TabIndex = 1;
+            attrListBox.DoubleClick += new EventHandler(listBox_DoubleClick);
+            // 
+            // styleLabel
+            // 
+            styleLabel.Dock = DockStyle.Fill;
+            styleLabel.Name = "styleLabel";
+            styleLabel.Text = "Styles";
+            styleLabel.TextAlign = ContentAlignment.BottomLeft;
+            // 
+            // styleListBox
+            // 
+            styleListBox.Dock = DockStyle.Fill;
+            styleListBox.IntegralHeight = false;
+            styleListBox.Name = "styleListBox";
+            styleListBox.TabIndex = 2;
+            styleListBox.SelectedIndexChanged += new EventHandler(styleListBox_SelectedIndexChanged);
+            styleListBox.DoubleClick += new EventHandler(listBox_DoubleClick);
+            // 
+            // scriptLabel
+            // 
+            scriptLabel.Dock = DockStyle.Fill;
+            scriptLabel.Name = "scriptLabel";
+            scriptLabel.Text = "Scripts";
+            scriptLabel.TextAlign = ContentAlignment.BottomLeft;
+            // 
+            // scriptListBox
+            // 
+            scriptListBox.Dock = DockStyle.Fill;
+            scriptListBox.IntegralHeight = false;
+            scriptListBox.Name = "scriptListBox";
+            scriptListBox.TabIndex = 3;
+            scriptListBox.DoubleClick += new EventHandler(scriptListBox_DoubleClick);
             // 
             // statusStrip
             // 
@@ -212,6 +326,7 @@ namespace xhtmledit
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new System.Drawing.Size(784, 561);
             Controls.Add((Control)editTextBox);
+            Controls.Add((Control)tagPanel);
             Controls.Add((Control)statusStrip);
             Controls.Add((Control)menuStrip);
             MainMenuStrip = menuStrip;
@@ -220,6 +335,7 @@ namespace xhtmledit
             FormClosed += new FormClosedEventHandler(MainForm_FormClosed);
             menuStrip.ResumeLayout(false);
             menuStrip.PerformLayout();
+            tagPanel.ResumeLayout(false);
             statusStrip.ResumeLayout(false);
             statusStrip.PerformLayout();
             ResumeLayout(false);
@@ -366,7 +482,7 @@ namespace xhtmledit
 
         private void UpdateTitle()
         {
-            Text = (_fileName == null ? "" : Path.GetFileName(_fileName) + " - ") + "XHTML Editor";
+            Text = (_fileName == null ? "" : Path.GetFileName(_fileName) + " - ") + "XHTML Editor" + (_tagList.Try ? " (trial copy)" : "");
         }
 
         private bool SaveFile(string fileName)
@@ -496,6 +612,52 @@ namespace xhtmledit
                     WriteConfig();
                 }
             }
+        }
+
+        /// <summary>
+        /// Replaces the selection, so with none the text goes in at the caret.
+        /// </summary>
+        private void InsertText(string text)
+        {
+            editTextBox.SelectedText = text;
+            editTextBox.Focus();
+        }
+
+        /// <summary>
+        /// Shows the tag's help and the attributes of its start, e.g. "<a" for "<a></a>".
+        /// </summary>
+        private void tagListBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            string tag = (string)tagListBox.SelectedItem;
+            if (tag == null)
+                return;
+            statusLabel.Text = _tagList.GetTagHelp(tag);
+            attrListBox.Items.Clear();
+            string[] attributes = _tagList.GetAttributes(tag.Substring(0, tag.IndexOfAny(" >/".ToCharArray())));
+            if (attributes != null)
+                attrListBox.Items.AddRange(attributes);
+        }
+
+        private void styleListBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (styleListBox.SelectedItem != null)
+                statusLabel.Text = _tagList.GetStyleHelp((string)styleListBox.SelectedItem);
+        }
+
+        /// <summary>
+        /// Tags, attributes and styles go in as the list shows them.
+        /// </summary>
+        private void listBox_DoubleClick(object sender, EventArgs e)
+        {
+            ListBox list = (ListBox)sender;
+            if (list.SelectedItem != null)
+                InsertText((string)list.SelectedItem);
+        }
+
+        private void scriptListBox_DoubleClick(object sender, EventArgs e)
+        {
+            if (scriptListBox.SelectedItem != null)
+                InsertText(_tagList.GetCode((string)scriptListBox.SelectedItem));
         }
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)

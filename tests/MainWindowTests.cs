@@ -17,9 +17,10 @@ namespace xhtmledit.Tests
         {
             MainForm main = Start();
 
-            Assert.Equal("XHTML Editor", main.Text);
+            Assert.Equal("XHTML Editor (trial copy)", main.Text);
             Assert.True(Editor(main).Multiline);
             Assert.True(Ui.Find<StatusStrip>(main, "statusStrip").Visible);
+            Assert.NotEmpty(Ui.Find<ListBox>(main, "tagListBox").Items);
             MenuStrip menus = Ui.Find<MenuStrip>(main, "menuStrip");
             Assert.Equal(new[] { "&File", "&Edit", "&Tools" }, new[] { menus.Items[0].Text, menus.Items[1].Text, menus.Items[2].Text });
         }
@@ -32,7 +33,7 @@ namespace xhtmledit.Tests
 
             Ui.OnFileDialog(Ui.Field<OpenFileDialog>(main, "openFileDialog"), page, () => Ui.Menu(main, "openMenuItem"));
             Assert.Equal("<p>one</p>", Editor(main).Text);
-            Assert.Equal("page.html - XHTML Editor", main.Text);
+            Assert.Equal("page.html - XHTML Editor (trial copy)", main.Text);
 
             Editor(main).Text = "<p>two</p>";
             Ui.Menu(main, "saveMenuItem");
@@ -41,7 +42,7 @@ namespace xhtmledit.Tests
             string copy = Path.Combine(Dir, "copy.html");
             Ui.OnFileDialog(Ui.Field<SaveFileDialog>(main, "saveFileDialog"), copy, () => Ui.Menu(main, "saveAsMenuItem"));
             Assert.Equal("<p>two</p>", File.ReadAllText(copy));
-            Assert.Equal("copy.html - XHTML Editor", main.Text);
+            Assert.Equal("copy.html - XHTML Editor (trial copy)", main.Text);
 
             Ui.Menu(main, "exitMenuItem");
             Assert.False(main.Visible);
@@ -107,7 +108,7 @@ namespace xhtmledit.Tests
                 Ui.Click(form, "openButton");
                 Ui.Click(form, "closeButton");
             });
-            Assert.Equal("b.html - XHTML Editor", main.Text);
+            Assert.Equal("b.html - XHTML Editor (trial copy)", main.Text);
             Assert.Equal("find me", Editor(main).SelectedText);
             Assert.Equal(Path.Combine(Dir, "*.html"), main.FindWhere);
         }

@@ -88,25 +88,41 @@ namespace xhtmledit.Tests
         {
             ((Button)form.AcceptButton).PerformClick();
         }
+
+        public static void DoubleClick(Control control)
+        {
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
     }
 
     /// <summary>
     /// A folder of the test's own, main windows started as the program starts them, and the
-    /// settings file kept and put back afterwards.
+    /// settings file kept and put back afterwards. The shipped tag list and its script are put
+    /// beside the test host, where TagList looks (Application.StartupPath), and whatever was
+    /// there is put back too.
     /// </summary>
     public abstract class ProgramTest : IDisposable
     {
         protected static readonly string ConfigFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "axped.config");
-        private readonly byte[] _config;
+        private readonly Dictionary<string, byte[]> _kept = new Dictionary<string, byte[]>();
         private readonly List<Form> _forms = new List<Form>();
         protected readonly string Dir;
 
         protected ProgramTest()
         {
-            _config = File.Exists(ConfigFile) ? File.ReadAllBytes(ConfigFile) : null;
+            Keep(ConfigFile);
             File.Delete(ConfigFile);
+            foreach (string shipped in new[] { "taglist.txt", "lastmodified.js" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, shipped), Keep(Path.Combine(Application.StartupPath, shipped)), true);
             Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Dir);
+        }
+
+        protected string Keep(string path)
+        {
+            if (!_kept.ContainsKey(path))
+                _kept[path] = File.Exists(path) ? File.ReadAllBytes(path) : null;
+            return path;
         }
 
         protected MainForm Start()
@@ -139,10 +155,11 @@ namespace xhtmledit.Tests
         {
             foreach (Form form in _forms)
                 form.Dispose();
-            if (_config != null)
-                File.WriteAllBytes(ConfigFile, _config);
-            else
-                File.Delete(ConfigFile);
+            foreach (KeyValuePair<string, byte[]> kept in _kept)
+                if (kept.Value != null)
+                    File.WriteAllBytes(kept.Key, kept.Value);
+                else
+                    File.Delete(kept.Key);
             Directory.Delete(Dir, true);
         }
     }

@@ -1,0 +1,5 @@
+<script type="text/javascript">
+//<![CDATA[
+document.write("Last modified: " + document.lastModified);
+//]]>
+</script>
