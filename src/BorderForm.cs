@@ -335,17 +335,17 @@ else
 imageName = temp;
 // The tiles always get a .gif extension in the chosen folder, whatever extension was typed.
 // Existing files with these names are overwritten.
-var borderTopLeftFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_top_left.gif";
-var borderTopRightFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_top_right.gif";
-var borderBottomLeftFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_bottom_left.gif";
-var borderBottomRightFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_bottom_right.gif";
-var borderTopDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_top_div.gif";
-var borderLeftDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_left_div.gif";
-var borderBottomDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_bottom_div.gif";
-var borderRightDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_right_div.gif";
-var borderVertFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_vert.gif";
-var borderHorzFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_horz.gif";
-var borderCrossFileName = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageName + "_cross.gif";
+var borderTopLeftFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_top_left.gif";
+var borderTopRightFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_top_right.gif";
+var borderBottomLeftFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_bottom_left.gif";
+var borderBottomRightFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_bottom_right.gif";
+var borderTopDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_top_div.gif";
+var borderLeftDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_left_div.gif";
+var borderBottomDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_bottom_div.gif";
+var borderRightDivFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_right_div.gif";
+var borderVertFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_vert.gif";
+var borderHorzFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_horz.gif";
+var borderCrossFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_cross.gif";
 
 var borderSize = 12;
 var borderThickness = 1;

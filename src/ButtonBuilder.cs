@@ -499,12 +499,12 @@ namespace xhtmledit
     private void okButton_Click(object sender, EventArgs e)
     {
       String str = fileTextBox.Text;
-      Int32 i = str.LastIndexOf('\\');
-      // The prefix goes before the file name, after the last backslash only: C:\img\home.gif gives
-      // C:\img\over_home.gif here and C:\img\down_home.gif below.
+      Int32 i = str.LastIndexOf(Path.DirectorySeparatorChar);
+      // The prefix goes before the file name, after the last directory separator only:
+      // /img/home.gif gives /img/over_home.gif here and /img/down_home.gif below.
       str = (i >= 0) ? str.Insert(i + 1, "over_") : str.Insert(0, "over_");
       String str2 = fileTextBox.Text;
-      i = str2.LastIndexOf('\\');
+      i = str2.LastIndexOf(Path.DirectorySeparatorChar);
       str2 = (i >= 0) ? str2.Insert(i + 1, "down_") : str2.Insert(0, "down_");
 
       String ext = Path.GetExtension(fileTextBox.Text);

@@ -27,6 +27,9 @@ namespace xhtmledit
         private ToolStripMenuItem replaceMenuItem;
         private ToolStripMenuItem findNextMenuItem;
         private ToolStripMenuItem findInFilesMenuItem;
+        private ToolStripMenuItem insertMenu;
+        private ToolStripMenuItem borderMenuItem;
+        private ToolStripMenuItem buttonMenuItem;
         private ToolStripMenuItem toolsMenu;
         private ToolStripMenuItem prefMenuItem;
         private TextBox editTextBox;
@@ -43,6 +46,7 @@ namespace xhtmledit
         private ToolStripStatusLabel statusLabel;
         private OpenFileDialog openFileDialog;
         private SaveFileDialog saveFileDialog;
+        private OpenFileDialog imageFileDialog;
 
         private XhtmlConfig _config;
         private TagList _tagList;
@@ -90,6 +94,9 @@ namespace xhtmledit
             replaceMenuItem = new ToolStripMenuItem();
             findNextMenuItem = new ToolStripMenuItem();
             findInFilesMenuItem = new ToolStripMenuItem();
+            insertMenu = new ToolStripMenuItem();
+            borderMenuItem = new ToolStripMenuItem();
+            buttonMenuItem = new ToolStripMenuItem();
             toolsMenu = new ToolStripMenuItem();
             prefMenuItem = new ToolStripMenuItem();
             editTextBox = new TextBox();
@@ -106,6 +113,7 @@ namespace xhtmledit
             statusLabel = new ToolStripStatusLabel();
             openFileDialog = new OpenFileDialog();
             saveFileDialog = new SaveFileDialog();
+            imageFileDialog = new OpenFileDialog();
             menuStrip.SuspendLayout();
             tagPanel.SuspendLayout();
             statusStrip.SuspendLayout();
@@ -113,7 +121,7 @@ namespace xhtmledit
             // 
             // menuStrip
             // 
-            menuStrip.Items.AddRange(new ToolStripItem[] { fileMenu, editMenu, toolsMenu });
+            menuStrip.Items.AddRange(new ToolStripItem[] { fileMenu, editMenu, insertMenu, toolsMenu });
             menuStrip.Location = new System.Drawing.Point(0, 0);
             menuStrip.Name = "menuStrip";
             menuStrip.Size = new System.Drawing.Size(784, 24);
@@ -179,6 +187,24 @@ namespace xhtmledit
             findInFilesMenuItem.Name = "findInFilesMenuItem";
             findInFilesMenuItem.Text = "Find in &Files...";
             findInFilesMenuItem.Click += new EventHandler(findInFilesMenuItem_Click);
+            // 
+            // insertMenu
+            // 
+            insertMenu.DropDownItems.AddRange(new ToolStripItem[] { borderMenuItem, buttonMenuItem });
+            insertMenu.Name = "insertMenu";
+            insertMenu.Text = "&Insert";
+            // 
+            // borderMenuItem
+            // 
+            borderMenuItem.Name = "borderMenuItem";
+            borderMenuItem.Text = "Rounded &Border...";
+            borderMenuItem.Click += new EventHandler(borderMenuItem_Click);
+            // 
+            // buttonMenuItem
+            // 
+            buttonMenuItem.Name = "buttonMenuItem";
+            buttonMenuItem.Text = "B&utton Builder...";
+            buttonMenuItem.Click += new EventHandler(buttonMenuItem_Click);
             // 
             // toolsMenu
             // 
@@ -319,6 +345,11 @@ namespace xhtmledit
             // saveFileDialog
             // 
             saveFileDialog.Filter = "XHTML files|*.htm;*.html;*.xhtml|All files|*.*";
+            // 
+            // imageFileDialog
+            // 
+            imageFileDialog.Filter = "Image files|*.gif;*.jpg;*.png;*.bmp|All files|*.*";
+            imageFileDialog.Title = "Base Button Image";
             // 
             // MainForm
             // 
@@ -591,6 +622,35 @@ namespace xhtmledit
         {
             using (FileFindForm fileFindForm = new FileFindForm(this))
                 fileFindForm.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// The table's lines after the first are indented like the caret's line.
+        /// </summary>
+        private void borderMenuItem_Click(object sender, EventArgs e)
+        {
+            string text = editTextBox.Text;
+            int lineStart = editTextBox.SelectionStart == 0 ? 0 : text.LastIndexOf('\n', editTextBox.SelectionStart - 1) + 1;
+            int indentEnd = lineStart;
+            while (indentEnd < text.Length && (text[indentEnd] == ' ' || text[indentEnd] == '\t'))
+                indentEnd++;
+            using (BorderForm borderForm = new BorderForm())
+            {
+                borderForm.Tabs = text.Substring(lineStart, indentEnd - lineStart);
+                if (borderForm.ShowDialog(this) == DialogResult.OK)
+                    InsertText(borderForm.TableCode);
+            }
+        }
+
+        private void buttonMenuItem_Click(object sender, EventArgs e)
+        {
+            if (imageFileDialog.ShowDialog(this) != DialogResult.OK)
+                return;
+            using (ButtonBuilder buttonBuilder = new ButtonBuilder())
+            {
+                buttonBuilder.BaseButtonImage = imageFileDialog.FileName;
+                buttonBuilder.ShowDialog(this);
+            }
         }
 
         private void prefMenuItem_Click(object sender, EventArgs e)

@@ -22,7 +22,7 @@ namespace xhtmledit.Tests
             Assert.True(Ui.Find<StatusStrip>(main, "statusStrip").Visible);
             Assert.NotEmpty(Ui.Find<ListBox>(main, "tagListBox").Items);
             MenuStrip menus = Ui.Find<MenuStrip>(main, "menuStrip");
-            Assert.Equal(new[] { "&File", "&Edit", "&Tools" }, new[] { menus.Items[0].Text, menus.Items[1].Text, menus.Items[2].Text });
+            Assert.Equal(new[] { "&File", "&Edit", "&Insert", "&Tools" }, menus.Items.Cast<ToolStripItem>().Select(item => item.Text));
         }
 
         [Fact]

@@ -44,35 +44,51 @@ namespace xhtmledit.Tests
         }
 
         /// <summary>
-        /// Runs show, which opens a modal form, and hands that form to act, which closes it.
+        /// Runs show, and hands each modal form that comes up in turn to the next of acts, which
+        /// closes it or opens the next one.
         /// </summary>
-        public static void OnModal(Action show, Action<Form> act)
+        public static void OnModal(Action show, params Action<Form>[] acts)
         {
-            int before = Application.OpenForms.Count;
             Exception error = null;
+            List<Timer> timers = new List<Timer>();
+            Watch(Application.OpenForms.Count, null, acts, 0, timers, ex => error = error ?? ex);
+            show();
+            // A form that never came up leaves its timer, which must not act on a later test.
+            foreach (Timer timer in timers)
+                timer.Dispose();
+            if (error != null)
+                throw error;
+        }
+
+        /// <summary>
+        /// A timer does not tick again while its own Tick runs, so each act gets a timer of its
+        /// own, started before the act that may open the next form in a nested message loop.
+        /// </summary>
+        private static void Watch(int before, Form handled, Action<Form>[] acts, int next, List<Timer> timers, Action<Exception> fail)
+        {
+            if (next == acts.Length)
+                return;
             Timer timer = new Timer();
+            timers.Add(timer);
             timer.Interval = 50;
             timer.Tick += delegate
             {
-                if (Application.OpenForms.Count <= before)
+                Form form = Application.OpenForms.Count > before ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
+                if (form == null || form == handled)
                     return;
-                timer.Stop();
-                Form form = Application.OpenForms[Application.OpenForms.Count - 1];
+                timer.Dispose();
+                Watch(before, form, acts, next + 1, timers, fail);
                 try
                 {
-                    act(form);
+                    acts[next](form);
                 }
                 catch (Exception ex)
                 {
-                    error = ex;
+                    fail(ex);
                     form.Close();
                 }
             };
             timer.Start();
-            show();
-            timer.Dispose();
-            if (error != null)
-                throw error;
         }
 
         /// <summary>
