@@ -450,10 +450,13 @@ namespace xhtmledit
         }
 
         /// <summary>
-        /// Replaces the selection only when it is a match, then selects the next match.
+        /// Replaces the selection only when it is a match, then selects the next match. Nothing
+        /// to find replaces nothing: ReplaceForm leaves Replace enabled with an empty box.
         /// </summary>
         public void Replace()
         {
+            if (_findWhat.Length == 0)
+                return;
             Match m = MakeRegex(false).Match(editTextBox.Text, editTextBox.SelectionStart);
             if (m.Success && m.Index == editTextBox.SelectionStart && m.Length == editTextBox.SelectionLength)
             {
@@ -466,6 +469,8 @@ namespace xhtmledit
 
         public void ReplaceAll()
         {
+            if (_findWhat.Length == 0)
+                return;
             int count = 0;
             editTextBox.Text = MakeRegex(false).Replace(editTextBox.Text, delegate(Match m) { count++; return m.Result(Replacement()); });
             statusLabel.Text = count + " replaced.";

@@ -45,7 +45,7 @@ namespace xhtmledit.Tests
                 Ui.Find<RadioButton>(form, "createRadioButton").Checked = true;
                 Ui.Field<SaveFileDialog>(form, "saveFileDialog").FileName = Path.Combine(Dir, "frame.gif");
                 Ui.Click(form, "okButton");
-            }, Ui.Accept);
+            }, Ui.AcceptFile);
 
             Assert.Equal(11, Directory.GetFiles(Dir, "frame_*.gif").Length);
             string text = Editor(main).Text;
@@ -63,7 +63,7 @@ namespace xhtmledit.Tests
             foreach (string name in new[] { "home.gif", "home.jpg" })
             {
                 Ui.Field<OpenFileDialog>(main, "imageFileDialog").FileName = baseImage;
-                Ui.OnModal(() => Ui.Menu(main, "buttonMenuItem"), Ui.Accept, form =>
+                Ui.OnModal(() => Ui.Menu(main, "buttonMenuItem"), Ui.AcceptFile, form =>
                 {
                     Ui.Find<TextBox>(form, "buttonTextBox").Text = "Home";
                     Ui.Find<TextBox>(form, "fileTextBox").Text = Path.Combine(Dir, name);
@@ -99,7 +99,7 @@ namespace xhtmledit.Tests
                 form.Show();
                 Ui.Field<OpenFileDialog>(form, "imageFileDialog").FileName = WriteFile("plain.gif", "");
 
-                Ui.OnModal(() => Ui.Click(form, "okButton"), Ui.Accept, Ui.Accept);
+                Ui.OnModal(() => Ui.Click(form, "okButton"), Ui.AcceptFile, Ui.Accept);
 
                 Assert.Equal(DialogResult.Cancel, form.DialogResult);
                 Assert.Null(form.TableCode);

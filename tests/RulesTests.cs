@@ -73,6 +73,19 @@ namespace xhtmledit.Tests
             Assert.Equal(3, Editor(main).SelectionLength);
         }
 
+        [Fact]
+        public void ReplaceWithNothingToFind_ChangesNothing()
+        {
+            MainForm main = Start();
+            Editor(main).Text = "abc";
+            main.ReplaceWith = "x";
+
+            main.Replace();
+            main.ReplaceAll();
+
+            Assert.Equal("abc", Editor(main).Text);
+        }
+
         [Theory]
         [InlineData("HELLO", false, false, false, "a.html b.html")]
         [InlineData("hello", true, false, false, "b.html")]

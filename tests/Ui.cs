@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -50,11 +51,11 @@ namespace xhtmledit.Tests
         public static void OnModal(Action show, params Action<Form>[] acts)
         {
             Exception error = null;
-            List<Timer> timers = new List<Timer>();
+            List<System.Windows.Forms.Timer> timers = new List<System.Windows.Forms.Timer>();
             Watch(Application.OpenForms.Count, null, acts, 0, timers, ex => error = error ?? ex);
             show();
             // A form that never came up leaves its timer, which must not act on a later test.
-            foreach (Timer timer in timers)
+            foreach (System.Windows.Forms.Timer timer in timers)
                 timer.Dispose();
             if (error != null)
                 throw error;
@@ -64,11 +65,11 @@ namespace xhtmledit.Tests
         /// A timer does not tick again while its own Tick runs, so each act gets a timer of its
         /// own, started before the act that may open the next form in a nested message loop.
         /// </summary>
-        private static void Watch(int before, Form handled, Action<Form>[] acts, int next, List<Timer> timers, Action<Exception> fail)
+        private static void Watch(int before, Form handled, Action<Form>[] acts, int next, List<System.Windows.Forms.Timer> timers, Action<Exception> fail)
         {
             if (next == acts.Length)
                 return;
-            Timer timer = new Timer();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timers.Add(timer);
             timer.Interval = 50;
             timer.Tick += delegate
@@ -97,7 +98,19 @@ namespace xhtmledit.Tests
         public static void OnFileDialog(FileDialog dialog, string fileName, Action show)
         {
             dialog.FileName = fileName;
-            OnModal(show, Accept);
+            OnModal(show, AcceptFile);
+        }
+
+        /// <summary>
+        /// Mono's file dialog makes thumbnails of the images it lists on a thread that calls back
+        /// into the dialog, and closing it while that runs deadlocks (seen); so the callbacks are
+        /// let through for a while first.
+        /// </summary>
+        public static void AcceptFile(Form form)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(300); DateTime.Now < end; Thread.Sleep(10))
+                Application.DoEvents();
+            Accept(form);
         }
 
         public static void Accept(Form form)
