@@ -86,6 +86,20 @@ namespace xhtmledit.Tests
             Assert.Equal("abc", Editor(main).Text);
         }
 
+        [Fact]
+        public void LoadFile_OfAFileThatCannotBeRead_SaysSoAndLeavesTheEditorAsItWas()
+        {
+            MainForm main = Start();
+            Editor(main).Text = "kept";
+            bool loaded = true;
+
+            Ui.OnModal(() => loaded = main.LoadFile(Path.Combine(Dir, "missing.html")), Ui.Accept);
+
+            Assert.False(loaded);
+            Assert.Equal("kept", Editor(main).Text);
+            Assert.Equal("XHTML Editor (trial copy)", main.Text);
+        }
+
         [Theory]
         [InlineData("HELLO", false, false, false, "a.html b.html")]
         [InlineData("hello", true, false, false, "b.html")]
