@@ -510,6 +510,8 @@ graphics.FillRectangle(bkgdBrush, 0, 0, borderSize, borderSize);
 graphics.DrawLine(pen, borderSize / 2, -margin, borderSize / 2, borderSize + margin);
 graphics.DrawLine(pen, -margin, borderSize / 2, borderSize + margin, borderSize / 2);
 borderCross.Save(borderCrossFileName, ImageFormat.Gif);
+pen.Dispose();
+bkgdBrush.Dispose();
 }
 else
 {

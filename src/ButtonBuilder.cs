@@ -253,7 +253,7 @@ namespace xhtmledit
       // 
       // okButton
       // 
-      this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+      this.okButton.DialogResult = System.Windows.Forms.DialogResult.None;
       this.okButton.Location = new System.Drawing.Point(360, 360);
       this.okButton.Name = "okButton";
       this.okButton.Size = new System.Drawing.Size(75, 23);
@@ -387,6 +387,7 @@ namespace xhtmledit
     private void imagePanel_Paint(object sender, PaintEventArgs e)
     {
       Int32 baseHeight = _baseImage.Height;
+      e.Graphics.TranslateTransform(imagePanel.AutoScrollPosition.X, imagePanel.AutoScrollPosition.Y);
       e.Graphics.DrawImageUnscaled(_normalImage, _margin, _margin);
       e.Graphics.DrawImageUnscaled(_hoverImage, _margin, _margin * 2 + baseHeight);
       e.Graphics.DrawImageUnscaled(_pressedImage, _margin, _margin * 3 + baseHeight * 2);
@@ -408,7 +409,7 @@ namespace xhtmledit
       // strip is never narrower than the base.
       for (Int32 i = _baseImage.Width; i < image.Width; i++)
       {
-        graphics.DrawImage(_baseImage, i - halfWidth, 0, rect, GraphicsUnit.Pixel);
+        graphics.DrawImage(_baseImage, i - halfWidth2, 0, rect, GraphicsUnit.Pixel);
       }
       graphics.DrawImage(_baseImage, image.Width - halfWidth2, 0, new Rectangle(halfWidth, 0, halfWidth2, _baseImage.Height), GraphicsUnit.Pixel);
       graphics.Dispose();
@@ -416,6 +417,7 @@ namespace xhtmledit
       _normalImage = new Bitmap(image);
       _hoverImage = new Bitmap(image);
       _pressedImage = new Bitmap(image);
+      image.Dispose();
 
       graphics = Graphics.FromImage(_normalImage);
       if (antialiasCheckBox.Checked) graphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
@@ -526,7 +528,7 @@ namespace xhtmledit
           _pressedImage.Save(str2, ImageFormat.Jpeg);
           break;
         default:
-          // Returns before any file is written.
+          // Returns before any file is written, and the dialog stays open.
           MessageBox.Show(this, "Please, enter image file extension of gif or jpg.");
           return;
       }

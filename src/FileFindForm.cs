@@ -281,28 +281,36 @@ namespace xhtmledit
             if (string.IsNullOrEmpty(fileSearch))
                 fileSearch = "*.*";
 
-            string[] files = Directory.GetFiles(dir, fileSearch, subCheckBox.Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
-
             fileListBox.Items.Clear();
-
-            string content;
-            foreach (string file in files)
+            // A folder that can't be read, a file that can't be opened or a pattern that is no
+            // regular expression ends the search with its message.
+            try
             {
-                content = File.ReadAllText(file);
-                // Plain text search: with Match case the match must be exact, otherwise both sides
-                // are lowercased first. Any file that fails it, or any file when regex is on, goes
-                // to the regex branch.
-                if ((regexCheckBox.Checked) ||
-                    (caseCheckBox.Checked && content.IndexOf(findTextBox.Text) < 0) ||
-                    (content.ToLower().IndexOf(findTextBox.Text.ToLower()) < 0))
+                string[] files = Directory.GetFiles(dir, fileSearch, subCheckBox.Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+
+                string content;
+                foreach (string file in files)
                 {
-                    // Only regex mode can add a file here; a plain-text miss never does.
-                    if (regexCheckBox.Checked &&
-                        Regex.IsMatch(content, findTextBox.Text, caseCheckBox.Checked ? RegexOptions.None : RegexOptions.IgnoreCase))
+                    content = File.ReadAllText(file);
+                    // Plain text search: with Match case the match must be exact, otherwise both sides
+                    // are lowercased first. Any file that fails it, or any file when regex is on, goes
+                    // to the regex branch.
+                    if ((regexCheckBox.Checked) ||
+                        (caseCheckBox.Checked && content.IndexOf(findTextBox.Text) < 0) ||
+                        (content.ToLower().IndexOf(findTextBox.Text.ToLower()) < 0))
+                    {
+                        // Only regex mode can add a file here; a plain-text miss never does.
+                        if (regexCheckBox.Checked &&
+                            Regex.IsMatch(content, findTextBox.Text, caseCheckBox.Checked ? RegexOptions.None : RegexOptions.IgnoreCase))
+                            fileListBox.Items.Add(file);
+                    }
+                    else
                         fileListBox.Items.Add(file);
                 }
-                else
-                    fileListBox.Items.Add(file);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text);
             }
 
             if (fileListBox.Items.Count > 0)

@@ -457,7 +457,10 @@ namespace xhtmledit
         {
             if (_findWhat.Length == 0)
                 return;
-            Match m = MakeRegex(false).Match(editTextBox.Text, editTextBox.SelectionStart);
+            Regex regex = MakeRegex(false);
+            if (regex == null)
+                return;
+            Match m = regex.Match(editTextBox.Text, editTextBox.SelectionStart);
             if (m.Success && m.Index == editTextBox.SelectionStart && m.Length == editTextBox.SelectionLength)
             {
                 string replacement = m.Result(Replacement());
@@ -471,14 +474,20 @@ namespace xhtmledit
         {
             if (_findWhat.Length == 0)
                 return;
+            Regex regex = MakeRegex(false);
+            if (regex == null)
+                return;
             int count = 0;
-            editTextBox.Text = MakeRegex(false).Replace(editTextBox.Text, delegate(Match m) { count++; return m.Result(Replacement()); });
+            editTextBox.Text = regex.Replace(editTextBox.Text, delegate(Match m) { count++; return m.Result(Replacement()); });
             statusLabel.Text = count + " replaced.";
         }
 
         private void Find(int start)
         {
-            Match m = MakeRegex(!_searchDown).Match(editTextBox.Text, start);
+            Regex regex = MakeRegex(!_searchDown);
+            if (regex == null)
+                return;
+            Match m = regex.Match(editTextBox.Text, start);
             if (m.Success)
             {
                 editTextBox.Select(m.Index, m.Length);
@@ -491,14 +500,23 @@ namespace xhtmledit
 
         /// <summary>
         /// Plain text is searched as an escaped pattern, so one search serves both modes. Searching
-        /// up runs right to left, and a match then ends at or before the start.
+        /// up runs right to left, and a match then ends at or before the start. A pattern that is
+        /// no regular expression gives its message and null.
         /// </summary>
         private Regex MakeRegex(bool rightToLeft)
         {
             RegexOptions options = _matchCase ? RegexOptions.None : RegexOptions.IgnoreCase;
             if (rightToLeft)
                 options |= RegexOptions.RightToLeft;
-            return new Regex(_regEx ? _findWhat : Regex.Escape(_findWhat), options);
+            try
+            {
+                return new Regex(_regEx ? _findWhat : Regex.Escape(_findWhat), options);
+            }
+            catch (ArgumentException ex)
+            {
+                MessageBox.Show(this, ex.Message, "Find");
+                return null;
+            }
         }
 
         /// <summary>

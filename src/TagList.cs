@@ -43,7 +43,7 @@ namespace xhtmledit
 							// Each attribute runs back from "=" to the preceding space and on to
 							// the quote that closes its value, e.g. ' href="x"' with the leading
 							// space kept.
-							while ((iend = line.IndexOf("=", iend)) > 0)
+							while (iend > 0 && (iend = line.IndexOf("=", iend)) > 0)
 							{
 								int start = line.LastIndexOf(" ", iend);
 								iend = line.IndexOf("\"", iend + 2);

@@ -209,10 +209,10 @@ namespace xhtmledit
             // program file exists.
             foreach (string br in _browsers)
             {
-                firstSpacePos = br[0] == '"' ? br.IndexOf('"', 1) : br.IndexOf(' ');
+                firstSpacePos = br.StartsWith("\"") ? br.IndexOf('"', 1) : br.IndexOf(' ');
                 if (firstSpacePos < 0)
                     firstSpacePos = br.Length;
-                brPrgName = br[0] == '"' ? br.Substring(1, firstSpacePos - 1) : br.Substring(0, firstSpacePos);
+                brPrgName = br.StartsWith("\"") ? br.Substring(1, firstSpacePos - 1) : br.Substring(0, firstSpacePos);
                 if (prgName != brPrgName && File.Exists(brPrgName))
                 {
                     writer.WriteStartElement("browser");

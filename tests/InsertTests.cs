@@ -137,9 +137,32 @@ namespace xhtmledit.Tests
                 Ui.Find<TextBox>(form, "fileTextBox").Text = Path.Combine(Dir, "home.png");
 
                 Ui.OnModal(() => Ui.Click(form, "okButton"), Ui.Accept);
+                Assert.Equal(DialogResult.None, form.DialogResult);
             }
 
             Assert.Empty(Directory.GetFiles(Dir, "*home*"));
+        }
+
+        [Fact]
+        public void ButtonBuilder_WidensAnOddBaseByRepeatingItsMiddleColumn()
+        {
+            string path = Path.Combine(Dir, "odd.png");
+            using (Bitmap image = new Bitmap(5, 2))
+            {
+                for (int x = 0; x < 5; x++)
+                    for (int y = 0; y < 2; y++)
+                        image.SetPixel(x, y, Color.FromArgb(x * 50, 0, 0));
+                image.Save(path, ImageFormat.Png);
+            }
+            using (ButtonBuilder form = new ButtonBuilder())
+            {
+                form.BaseButtonImage = path;
+                Ui.Find<NumericUpDown>(form, "widthUpDown").Value = 8;
+
+                Bitmap strip = Ui.Field<Bitmap>(form, "_normalImage");
+                Assert.Equal(new[] { 0, 50, 100, 100, 100, 100, 150, 200 }, Enumerable.Range(0, 8).Select(x => (int)strip.GetPixel(x, 1).R));
+                Assert.All(Enumerable.Range(0, 8), x => Assert.Equal(255, strip.GetPixel(x, 1).A));
+            }
         }
 
         [Fact]

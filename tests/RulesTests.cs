@@ -87,6 +87,20 @@ namespace xhtmledit.Tests
         }
 
         [Fact]
+        public void ARegExThatIsNoPattern_IsReportedAndChangesNothing()
+        {
+            MainForm main = Start();
+            Editor(main).Text = "[abc";
+            main.FindWhat = "[a";
+            main.RegEx = true;
+            main.ReplaceWith = "x";
+
+            Ui.OnModal(() => { main.Search(); main.Replace(); main.ReplaceAll(); }, Ui.Accept, Ui.Accept, Ui.Accept);
+
+            Assert.Equal("[abc", Editor(main).Text);
+        }
+
+        [Fact]
         public void LoadFile_OfAFileThatCannotBeRead_SaysSoAndLeavesTheEditorAsItWas()
         {
             MainForm main = Start();
@@ -127,6 +141,27 @@ namespace xhtmledit.Tests
         }
 
         [Fact]
+        public void FindInFiles_ABadPatternOrAMissingFolder_IsReportedAndListsNothing()
+        {
+            WriteFile("a.html", "[a");
+            using (FileFindForm form = new FileFindForm(Start()))
+            {
+                form.Show();
+                Ui.Find<TextBox>(form, "findTextBox").Text = "[a";
+                Ui.Find<TextBox>(form, "dirTextBox").Text = Path.Combine(Dir, "*.html");
+                Ui.Find<CheckBox>(form, "regexCheckBox").Checked = true;
+                Ui.OnModal(() => Ui.Click(form, "findButton"), Ui.Accept);
+
+                Ui.Find<CheckBox>(form, "regexCheckBox").Checked = false;
+                Ui.Find<TextBox>(form, "dirTextBox").Text = Path.Combine(Dir, "missing", "*.html");
+                Ui.OnModal(() => Ui.Click(form, "findButton"), Ui.Accept);
+
+                Assert.Empty(Ui.Find<ListBox>(form, "fileListBox").Items);
+                Assert.False(Ui.Find<Button>(form, "openButton").Enabled);
+            }
+        }
+
+        [Fact]
         public void ReadOfAMissingSettingsFile_FailsAndEmptiesTheBrowserList()
         {
             XhtmlConfig config = new XhtmlConfig();
@@ -141,7 +176,7 @@ namespace xhtmledit.Tests
         {
             XhtmlConfig config = new XhtmlConfig();
             config.SelectedBrowser = "/bin/sh";
-            config.BrowserCmdLine = new List<string> { "/bin/ls", "/no/such/browser %f", "/bin/sh -c x" };
+            config.BrowserCmdLine = new List<string> { "/bin/ls", "/no/such/browser %f", "", "/bin/sh -c x" };
 
             config.Write();
 
