@@ -68,16 +68,16 @@ namespace xhtmledit
             tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 56F));
             tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 88F));
-            tableLayoutPanel1.Controls.Add((Control)label1, 0, 0);
-            tableLayoutPanel1.Controls.Add((Control)label2, 0, 1);
-            tableLayoutPanel1.Controls.Add((Control)findTextBox, 1, 0);
-            tableLayoutPanel1.Controls.Add((Control)dirTextBox, 1, 1);
-            tableLayoutPanel1.Controls.Add((Control)findButton, 2, 0);
-            tableLayoutPanel1.Controls.Add((Control)browseButton, 2, 1);
-            tableLayoutPanel1.Controls.Add((Control)panel1, 1, 2);
-            tableLayoutPanel1.Controls.Add((Control)fileListBox, 0, 3);
-            tableLayoutPanel1.Controls.Add((Control)openButton, 2, 3);
-            tableLayoutPanel1.Controls.Add((Control)closeButton, 2, 2);
+            tableLayoutPanel1.Controls.Add(label1, 0, 0);
+            tableLayoutPanel1.Controls.Add(label2, 0, 1);
+            tableLayoutPanel1.Controls.Add(findTextBox, 1, 0);
+            tableLayoutPanel1.Controls.Add(dirTextBox, 1, 1);
+            tableLayoutPanel1.Controls.Add(findButton, 2, 0);
+            tableLayoutPanel1.Controls.Add(browseButton, 2, 1);
+            tableLayoutPanel1.Controls.Add(panel1, 1, 2);
+            tableLayoutPanel1.Controls.Add(fileListBox, 0, 3);
+            tableLayoutPanel1.Controls.Add(openButton, 2, 3);
+            tableLayoutPanel1.Controls.Add(closeButton, 2, 2);
             tableLayoutPanel1.Dock = DockStyle.Fill;
             tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
             tableLayoutPanel1.Name = "tableLayoutPanel1";
@@ -153,9 +153,9 @@ namespace xhtmledit
             // 
             // panel1
             // 
-            panel1.Controls.Add((Control)subCheckBox);
-            panel1.Controls.Add((Control)regexCheckBox);
-            panel1.Controls.Add((Control)caseCheckBox);
+            panel1.Controls.Add(subCheckBox);
+            panel1.Controls.Add(regexCheckBox);
+            panel1.Controls.Add(caseCheckBox);
             panel1.Dock = DockStyle.Fill;
             panel1.Location = new System.Drawing.Point(59, 67);
             panel1.Name = "panel1";
@@ -194,7 +194,7 @@ namespace xhtmledit
             // 
             // fileListBox
             // 
-            tableLayoutPanel1.SetColumnSpan((Control)fileListBox, 2);
+            tableLayoutPanel1.SetColumnSpan(fileListBox, 2);
             fileListBox.Dock = DockStyle.Fill;
             fileListBox.FormattingEnabled = true;
             fileListBox.Location = new System.Drawing.Point(3, 115);
@@ -239,7 +239,7 @@ namespace xhtmledit
             AutoScaleMode = AutoScaleMode.Font;
             CancelButton = closeButton;
             ClientSize = new System.Drawing.Size(391, 278);
-            Controls.Add((Control)tableLayoutPanel1);
+            Controls.Add(tableLayoutPanel1);
             MaximizeBox = false;
             MinimizeBox = false;
             Name = "FileFindForm";

@@ -237,14 +237,14 @@ namespace xhtmledit
             // 
             tagPanel.ColumnCount = 1;
             tagPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-            tagPanel.Controls.Add((Control)tagLabel, 0, 0);
-            tagPanel.Controls.Add((Control)tagListBox, 0, 1);
-            tagPanel.Controls.Add((Control)attrLabel, 0, 2);
-            tagPanel.Controls.Add((Control)attrListBox, 0, 3);
-            tagPanel.Controls.Add((Control)styleLabel, 0, 4);
-            tagPanel.Controls.Add((Control)styleListBox, 0, 5);
-            tagPanel.Controls.Add((Control)scriptLabel, 0, 6);
-            tagPanel.Controls.Add((Control)scriptListBox, 0, 7);
+            tagPanel.Controls.Add(tagLabel, 0, 0);
+            tagPanel.Controls.Add(tagListBox, 0, 1);
+            tagPanel.Controls.Add(attrLabel, 0, 2);
+            tagPanel.Controls.Add(attrListBox, 0, 3);
+            tagPanel.Controls.Add(styleLabel, 0, 4);
+            tagPanel.Controls.Add(styleListBox, 0, 5);
+            tagPanel.Controls.Add(scriptLabel, 0, 6);
+            tagPanel.Controls.Add(scriptListBox, 0, 7);
             tagPanel.Dock = DockStyle.Right;
             tagPanel.Location = new System.Drawing.Point(584, 24);
             tagPanel.Name = "tagPanel";
@@ -356,10 +356,10 @@ namespace xhtmledit
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new System.Drawing.Size(784, 561);
-            Controls.Add((Control)editTextBox);
-            Controls.Add((Control)tagPanel);
-            Controls.Add((Control)statusStrip);
-            Controls.Add((Control)menuStrip);
+            Controls.Add(editTextBox);
+            Controls.Add(tagPanel);
+            Controls.Add(statusStrip);
+            Controls.Add(menuStrip);
             MainMenuStrip = menuStrip;
             Name = "MainForm";
             StartPosition = FormStartPosition.CenterScreen;

@@ -150,8 +150,8 @@ namespace xhtmledit
             // 
             // dirGroupBox
             // 
-            dirGroupBox.Controls.Add((Control)downRadioButton);
-            dirGroupBox.Controls.Add((Control)upRadioButton);
+            dirGroupBox.Controls.Add(downRadioButton);
+            dirGroupBox.Controls.Add(upRadioButton);
             dirGroupBox.Location = new System.Drawing.Point(172, 64);
             dirGroupBox.Name = "dirGroupBox";
             dirGroupBox.Size = new System.Drawing.Size(108, 42);
@@ -176,16 +176,16 @@ namespace xhtmledit
             AutoScaleMode = AutoScaleMode.Font;
             CancelButton = cancelButton;
             ClientSize = new System.Drawing.Size(388, 140);
-            Controls.Add((Control)replaceAllButton);
-            Controls.Add((Control)replaceTextBox);
-            Controls.Add((Control)label2);
-            Controls.Add((Control)replaceButton);
-            Controls.Add((Control)cancelButton);
-            Controls.Add((Control)dirGroupBox);
-            Controls.Add((Control)caseCheckBox);
-            Controls.Add((Control)findNextButton);
-            Controls.Add((Control)findTextBox);
-            Controls.Add((Control)label1);
+            Controls.Add(replaceAllButton);
+            Controls.Add(replaceTextBox);
+            Controls.Add(label2);
+            Controls.Add(replaceButton);
+            Controls.Add(cancelButton);
+            Controls.Add(dirGroupBox);
+            Controls.Add(caseCheckBox);
+            Controls.Add(findNextButton);
+            Controls.Add(findTextBox);
+            Controls.Add(label1);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
