@@ -455,7 +455,7 @@ namespace xhtmledit
     {
       // Seeds the dialog with the brush colour without its alpha. The alpha is taken from
       // opacityUpDown when the brush is rebuilt.
-      colorDialog.Color = Color.FromArgb((Int32)_normalBrush.Color.R, (Int32)_normalBrush.Color.G, (Int32)_normalBrush.Color.B);
+      colorDialog.Color = Color.FromArgb(_normalBrush.Color.R, _normalBrush.Color.G, _normalBrush.Color.B);
       if (colorDialog.ShowDialog(this) == DialogResult.OK)
       {
         _normalBrush = new SolidBrush(Color.FromArgb((Int32)opacityUpDown.Value, colorDialog.Color));
@@ -467,7 +467,7 @@ namespace xhtmledit
 
     private void hoverButton_Click(object sender, EventArgs e)
     {
-      colorDialog.Color = Color.FromArgb((Int32)_hoverBrush.Color.R, (Int32)_hoverBrush.Color.G, (Int32)_hoverBrush.Color.B);
+      colorDialog.Color = Color.FromArgb(_hoverBrush.Color.R, _hoverBrush.Color.G, _hoverBrush.Color.B);
       if (colorDialog.ShowDialog(this) == DialogResult.OK)
       {
         _hoverBrush = new SolidBrush(Color.FromArgb((Int32)opacityUpDown.Value, colorDialog.Color));
@@ -478,7 +478,7 @@ namespace xhtmledit
 
     private void pressedButton_Click(object sender, EventArgs e)
     {
-      colorDialog.Color = Color.FromArgb((Int32)_pressedBrush.Color.R, (Int32)_pressedBrush.Color.G, (Int32)_pressedBrush.Color.B);
+      colorDialog.Color = Color.FromArgb(_pressedBrush.Color.R, _pressedBrush.Color.G, _pressedBrush.Color.B);
       if (colorDialog.ShowDialog(this) == DialogResult.OK)
       {
         _pressedBrush = new SolidBrush(Color.FromArgb((Int32)opacityUpDown.Value, colorDialog.Color));
@@ -500,14 +500,14 @@ namespace xhtmledit
 
     private void okButton_Click(object sender, EventArgs e)
     {
-      String str = fileTextBox.Text;
-      Int32 i = str.LastIndexOf(Path.DirectorySeparatorChar);
+      String hoverFileName = fileTextBox.Text;
+      Int32 i = hoverFileName.LastIndexOf(Path.DirectorySeparatorChar);
       // The prefix goes before the file name, after the last directory separator only:
       // /img/home.gif gives /img/over_home.gif here and /img/down_home.gif below.
-      str = (i >= 0) ? str.Insert(i + 1, "over_") : str.Insert(0, "over_");
-      String str2 = fileTextBox.Text;
-      i = str2.LastIndexOf(Path.DirectorySeparatorChar);
-      str2 = (i >= 0) ? str2.Insert(i + 1, "down_") : str2.Insert(0, "down_");
+      hoverFileName = (i >= 0) ? hoverFileName.Insert(i + 1, "over_") : hoverFileName.Insert(0, "over_");
+      String pressedFileName = fileTextBox.Text;
+      i = pressedFileName.LastIndexOf(Path.DirectorySeparatorChar);
+      pressedFileName = (i >= 0) ? pressedFileName.Insert(i + 1, "down_") : pressedFileName.Insert(0, "down_");
 
       String ext = Path.GetExtension(fileTextBox.Text);
       switch (ext.ToLower())
@@ -518,14 +518,14 @@ namespace xhtmledit
           _normalImage = new OctreeQuantizer(255, 8).Quantize(_normalImage);
           _normalImage.Save(fileTextBox.Text, ImageFormat.Gif);
           _hoverImage = new OctreeQuantizer(255, 8).Quantize(_hoverImage);
-          _hoverImage.Save(str, ImageFormat.Gif);
+          _hoverImage.Save(hoverFileName, ImageFormat.Gif);
           _pressedImage = new OctreeQuantizer(255, 8).Quantize(_pressedImage);
-          _pressedImage.Save(str2, ImageFormat.Gif);
+          _pressedImage.Save(pressedFileName, ImageFormat.Gif);
           break;
         case ".jpg":
           _normalImage.Save(fileTextBox.Text, ImageFormat.Jpeg);
-          _hoverImage.Save(str, ImageFormat.Jpeg);
-          _pressedImage.Save(str2, ImageFormat.Jpeg);
+          _hoverImage.Save(hoverFileName, ImageFormat.Jpeg);
+          _pressedImage.Save(pressedFileName, ImageFormat.Jpeg);
           break;
         default:
           // Returns before any file is written, and the dialog stays open.
@@ -541,11 +541,11 @@ namespace xhtmledit
     {
       if (saveFileDialog.ShowDialog() == DialogResult.OK)
       {
-        String str = saveFileDialog.FileName;
-        String ext = Path.GetExtension(str);
+        String fileName = saveFileDialog.FileName;
+        String ext = Path.GetExtension(fileName);
         // Forces an extension that the OK handler accepts, so photo.jpeg becomes photo.jpeg.gif.
-        if (ext == null || (ext.ToLower() != ".gif" && ext.ToLower() != ".jpg")) str += ".gif";
-        fileTextBox.Text = str;
+        if (ext == null || (ext.ToLower() != ".gif" && ext.ToLower() != ".jpg")) fileName += ".gif";
+        fileTextBox.Text = fileName;
       }
     }
 
