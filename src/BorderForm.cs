@@ -306,33 +306,33 @@ if(createRadioButton.Checked)
 {
 if(saveFileDialog.ShowDialog() == DialogResult.OK)
 {
-var temp = Path.GetFileNameWithoutExtension(saveFileDialog.FileName);
+var fileName = Path.GetFileNameWithoutExtension(saveFileDialog.FileName);
 // Any file from a set maps back to its base name, e.g. "frame_top_left" gives "frame". Any other
 // name is used whole as the new base.
-if(temp.EndsWith("_top_left"))
-imageName = temp.Substring(0, temp.IndexOf("_top_left"));
-else if(temp.EndsWith("_top_right"))
-imageName = temp.Substring(0, temp.IndexOf("_top_right"));
-else if(temp.EndsWith("_bottom_left"))
-imageName = temp.Substring(0, temp.IndexOf("_bottom_left"));
-else if(temp.EndsWith("_bottom_right"))
-imageName = temp.Substring(0, temp.IndexOf("_bottom_right"));
-else if(temp.EndsWith("_top_div"))
-imageName = temp.Substring(0, temp.IndexOf("_top_div"));
-else if(temp.EndsWith("_left_div"))
-imageName = temp.Substring(0, temp.IndexOf("_left_div"));
-else if(temp.EndsWith("_bottom_div"))
-imageName = temp.Substring(0, temp.IndexOf("_bottom_div"));
-else if(temp.EndsWith("_right_div"))
-imageName = temp.Substring(0, temp.IndexOf("_right_div"));
-else if(temp.EndsWith("_vert"))
-imageName = temp.Substring(0, temp.IndexOf("_vert"));
-else if(temp.EndsWith("_horz"))
-imageName = temp.Substring(0, temp.IndexOf("_horz"));
-else if(temp.EndsWith("_cross"))
-imageName = temp.Substring(0, temp.IndexOf("_cross"));
+if(fileName.EndsWith("_top_left"))
+imageName = fileName.Substring(0, fileName.IndexOf("_top_left"));
+else if(fileName.EndsWith("_top_right"))
+imageName = fileName.Substring(0, fileName.IndexOf("_top_right"));
+else if(fileName.EndsWith("_bottom_left"))
+imageName = fileName.Substring(0, fileName.IndexOf("_bottom_left"));
+else if(fileName.EndsWith("_bottom_right"))
+imageName = fileName.Substring(0, fileName.IndexOf("_bottom_right"));
+else if(fileName.EndsWith("_top_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_top_div"));
+else if(fileName.EndsWith("_left_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_left_div"));
+else if(fileName.EndsWith("_bottom_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_bottom_div"));
+else if(fileName.EndsWith("_right_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_right_div"));
+else if(fileName.EndsWith("_vert"))
+imageName = fileName.Substring(0, fileName.IndexOf("_vert"));
+else if(fileName.EndsWith("_horz"))
+imageName = fileName.Substring(0, fileName.IndexOf("_horz"));
+else if(fileName.EndsWith("_cross"))
+imageName = fileName.Substring(0, fileName.IndexOf("_cross"));
 else
-imageName = temp;
+imageName = fileName;
 // The tiles always get a .gif extension in the chosen folder, whatever extension was typed.
 // Existing files with these names are overwritten.
 var borderTopLeftFileName = Path.GetDirectoryName(saveFileDialog.FileName) + Path.DirectorySeparatorChar + imageName + "_top_left.gif";
@@ -524,29 +524,29 @@ else
 // An existing set is accepted only if the chosen file carries one of the tile suffixes.
 if(imageFileDialog.ShowDialog() == DialogResult.OK)
 {
-var temp = Path.GetFileNameWithoutExtension(imageFileDialog.FileName);
-if(temp.EndsWith("_top_left"))
-imageName = temp.Substring(0, temp.IndexOf("_top_left"));
-else if(temp.EndsWith("_top_right"))
-imageName = temp.Substring(0, temp.IndexOf("_top_right"));
-else if(temp.EndsWith("_bottom_left"))
-imageName = temp.Substring(0, temp.IndexOf("_bottom_left"));
-else if(temp.EndsWith("_bottom_right"))
-imageName = temp.Substring(0, temp.IndexOf("_bottom_right"));
-else if(temp.EndsWith("_top_div"))
-imageName = temp.Substring(0, temp.IndexOf("_top_div"));
-else if(temp.EndsWith("_left_div"))
-imageName = temp.Substring(0, temp.IndexOf("_left_div"));
-else if(temp.EndsWith("_bottom_div"))
-imageName = temp.Substring(0, temp.IndexOf("_bottom_div"));
-else if(temp.EndsWith("_right_div"))
-imageName = temp.Substring(0, temp.IndexOf("_right_div"));
-else if(temp.EndsWith("_vert"))
-imageName = temp.Substring(0, temp.IndexOf("_vert"));
-else if(temp.EndsWith("_horz"))
-imageName = temp.Substring(0, temp.IndexOf("_horz"));
-else if(temp.EndsWith("_cross"))
-imageName = temp.Substring(0, temp.IndexOf("_cross"));
+var fileName = Path.GetFileNameWithoutExtension(imageFileDialog.FileName);
+if(fileName.EndsWith("_top_left"))
+imageName = fileName.Substring(0, fileName.IndexOf("_top_left"));
+else if(fileName.EndsWith("_top_right"))
+imageName = fileName.Substring(0, fileName.IndexOf("_top_right"));
+else if(fileName.EndsWith("_bottom_left"))
+imageName = fileName.Substring(0, fileName.IndexOf("_bottom_left"));
+else if(fileName.EndsWith("_bottom_right"))
+imageName = fileName.Substring(0, fileName.IndexOf("_bottom_right"));
+else if(fileName.EndsWith("_top_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_top_div"));
+else if(fileName.EndsWith("_left_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_left_div"));
+else if(fileName.EndsWith("_bottom_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_bottom_div"));
+else if(fileName.EndsWith("_right_div"))
+imageName = fileName.Substring(0, fileName.IndexOf("_right_div"));
+else if(fileName.EndsWith("_vert"))
+imageName = fileName.Substring(0, fileName.IndexOf("_vert"));
+else if(fileName.EndsWith("_horz"))
+imageName = fileName.Substring(0, fileName.IndexOf("_horz"));
+else if(fileName.EndsWith("_cross"))
+imageName = fileName.Substring(0, fileName.IndexOf("_cross"));
 else
 {
 MessageBox.Show("Invalid border image file.");

@@ -214,10 +214,10 @@ namespace xhtmledit
         {
             get
             {
-                string temp = ftpTextBox.Text;
-                if (temp.Length > 0 && temp[temp.Length - 1] == '/')
-                    temp = temp.Substring(0, temp.Length - 1);
-                return temp;
+                string path = ftpTextBox.Text;
+                if (path.Length > 0 && path[path.Length - 1] == '/')
+                    path = path.Substring(0, path.Length - 1);
+                return path;
             }
             set { ftpTextBox.Text = value; }
         }
