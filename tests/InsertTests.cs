@@ -10,8 +10,8 @@ using Xunit;
 namespace xhtmledit.Tests
 {
     /// <summary>
-    /// Jobs 8 and 9 from the Insert menu, then BorderForm's and ButtonBuilder's rules and the
-    /// quantizer behind the GIF buttons.
+    /// Rounded Border and Button Builder from the Insert menu, then BorderForm's and
+    /// ButtonBuilder's rules and the quantizer behind the GIF buttons.
     /// </summary>
     public class InsertTests : ProgramTest
     {

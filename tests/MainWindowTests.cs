@@ -8,7 +8,8 @@ using Xunit;
 namespace xhtmledit.Tests
 {
     /// <summary>
-    /// Jobs 1 to 6, each from the main window's menus.
+    /// Start, open and save, find and replace, find in files, preferences and preview, each from
+    /// the main window's menus.
     /// </summary>
     public class MainWindowTests : ProgramTest
     {

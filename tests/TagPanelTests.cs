@@ -6,7 +6,7 @@ using Xunit;
 namespace xhtmledit.Tests
 {
     /// <summary>
-    /// Job 7, and the rules by which TagList reads taglist.txt.
+    /// The tag panel, and the rules by which TagList reads taglist.txt.
     /// </summary>
     public class TagPanelTests : ProgramTest
     {
